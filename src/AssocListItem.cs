@@ -1,5 +1,3 @@
-using EnvironmentFdtd;
-
 namespace EldaVan
 {
     class AssocListItem

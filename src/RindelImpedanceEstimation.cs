@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Cudafy;
-using ExtensionMethods;
 
 namespace EldaVan
 {

@@ -260,7 +260,7 @@ namespace EldaVan
 		#region ** material associations and gui
 		private void Form1_Load(object sender, EventArgs e) {
 			_openXMLFileDialog = new OpenFileDialog();
-			_openXMLFileDialog.FileName = @"C:\Users\user\Documents\Projects\EldaVan\EldaVan\SampleRoom2_export.xml";
+			_openXMLFileDialog.FileName = @"SampleRoom2_export.xml";
 
 			// The default file named in the dialog is loaded at startup, before any dialog is
 			// shown.

@@ -1,8 +1,5 @@
 using System;
-using Cudafy.Atomics;
 using Cudafy.Host;
-using Cudafy.Maths;
-using Cudafy.Maths.RAND;
 using Cudafy.Translator;
 
 namespace EldaVan.FDTD

@@ -1,7 +1,6 @@
 using System;
 using Cudafy;
 using Cudafy.Host;
-using EnvironmentFdtd;
 
 namespace EldaVan.FDTD
 {

@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using ASGE1;
 using Cudafy;
 
 namespace EldaVan.FDTD

@@ -1,6 +1,4 @@
 using System.Linq;
-using ExtensionMethods;
-using ASGE1;
 using Cudafy;
 using System;
 
