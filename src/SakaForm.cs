@@ -360,7 +360,7 @@ namespace EldaVan
 				_simulationSpaceLargestDimension = res;
 			} else {
 				labelSetOK.Text = @"Could not interpret. Try again";
-				_simulationSpaceLargestDimension = 0f;
+				_simulationSpaceLargestDimension = float.NaN;
 			}
 		}
 

@@ -75,6 +75,7 @@ namespace EldaVan.FDTD
             // DevRecordings.
             this._recordings = new float[this._theMicrophones.Length, RecordingsInitialLength];
             this._recordingsLength = RecordingsInitialLength;
+            this._devRecordings = this._gpu.Allocate(this._recordings);
 
             this.TheGridSettingsArray = new[] { gridSettings };
 
