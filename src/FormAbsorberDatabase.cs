@@ -16,7 +16,7 @@ namespace EldaVan
     public class FormAbsorberDatabase : Form
     {
         private BetterTextBox textBoxSearch;
-        private DataGridView dataGridView1;
+        private BetterDataGridView dataGridView1;
         private Button buttonLoadAbsorptionDatabase;
         private Label label1;
         private Button buttonFixRows;
@@ -39,7 +39,7 @@ namespace EldaVan
 
         private void InitializeComponent()
         {
-            this.dataGridView1 = new DataGridView();
+            this.dataGridView1 = new BetterDataGridView();
             this.buttonLoadAbsorptionDatabase = new Button();
             this.label1 = new System.Windows.Forms.Label();
             this.buttonFixRows = new System.Windows.Forms.Button();

@@ -50,7 +50,7 @@ namespace EldaVan {
 			this.label4 = new System.Windows.Forms.Label();
 			this.pictureBoxXY = new System.Windows.Forms.PictureBox();
 			this.label5 = new System.Windows.Forms.Label();
-			this._gridAssoc = new System.Windows.Forms.DataGridView();
+			this._gridAssoc = new BetterDataGridView();
 			this.MaterialNumber = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this.MaterialName = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this.Absorber = new System.Windows.Forms.DataGridViewTextBoxColumn();
@@ -617,7 +617,7 @@ namespace EldaVan {
 		private System.Windows.Forms.Label label4;
 		private System.Windows.Forms.PictureBox pictureBoxXY;
 		private System.Windows.Forms.Label label5;
-		private System.Windows.Forms.DataGridView _gridAssoc;
+		private BetterDataGridView _gridAssoc;
 		private System.Windows.Forms.DataGridViewTextBoxColumn MaterialNumber;
 		private System.Windows.Forms.DataGridViewTextBoxColumn MaterialName;
 		private System.Windows.Forms.DataGridViewTextBoxColumn Absorber;
