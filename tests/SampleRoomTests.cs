@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using EldaVan.Material;
 using Xunit;
@@ -26,6 +28,24 @@ namespace EldaVan.Tests
             // Only the box's surface is solid: the inside, where source and microphone go, is air.
             Assert.All(cells.Keys, p => Assert.True(p.Item1 % 15 == 0 || p.Item2 % 9 == 0 || p.Item3 % 5 == 0));
             Assert.Equal(2 * 16 * 10 + 2 * 16 * 4 + 2 * 8 * 4, cells.Count);
+        }
+
+        [Fact]
+        public void XmlButtonsFileListsItsMaterialsInTheGrid()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "<room><position><x>0</x><y>0</y><z>0</z><material>Glass</material></position>" +
+                "<position><x>1</x><y>1</y><z>1</z><material>Concrete</material></position></room>");
+            using (var form = new SakaForm())
+            {
+                Private.Set(form, "_openXMLFileDialog", new OpenFileDialog { FileName = path });
+                Private.Call(form, "OpenXMLFileDialog_FileOk", null, null);
+                File.Delete(path);
+
+                var rows = Private.Get<DataGridView>(form, "_gridAssoc").Rows.Cast<DataGridViewRow>();
+                Assert.Equal(new[] { "1 Glass", "2 Concrete" }, rows.Select(r => r.Cells["MaterialNumber"].Value + " " + r.Cells["MaterialName"].Value));
+                Assert.Equal(2, form.Extent.X);
+            }
         }
 
         [Fact]
