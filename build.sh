@@ -6,4 +6,5 @@ cd "$(dirname "$0")"
 dotnet build EldaVan.slnx
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 cd tests/bin/Debug/net48
-xvfb-run -a mono "$runner" EldaVan.Tests.dll "$@"
+xvfb-run -a mono "$runner" EldaVan.Tests.dll "$@" |
+  awk -F'[:,] *' '{ print } /Total:/ { print $2 - $4 - $6 - $8 " passed, " $4 + $6 " failed" }'
