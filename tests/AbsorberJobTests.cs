@@ -15,8 +15,7 @@ namespace EldaVan.Tests
 
         public AbsorberJobTests()
         {
-            Private.Set(_form, "_openXMLFileDialog", new OpenFileDialog { FileName = "SampleRoom2_export.xml" });
-            Private.Call(_form, "OpenXMLFileDialog_FileOk", null, null);
+            Private.OpenWallFile(_form, "SampleRoom2_export.xml");
             _materials = Private.Get<DataGridView>(_form, "_gridAssoc");
         }
 

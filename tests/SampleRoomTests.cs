@@ -38,8 +38,7 @@ namespace EldaVan.Tests
                 "<position><x>1</x><y>1</y><z>1</z><material>Concrete</material></position></room>");
             using (var form = new SakaForm())
             {
-                Private.Set(form, "_openXMLFileDialog", new OpenFileDialog { FileName = path });
-                Private.Call(form, "OpenXMLFileDialog_FileOk", null, null);
+                Private.OpenWallFile(form, path);
                 File.Delete(path);
 
                 var rows = Private.Get<DataGridView>(form, "_gridAssoc").Rows.Cast<DataGridViewRow>();

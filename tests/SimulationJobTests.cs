@@ -17,8 +17,7 @@ namespace EldaVan.Tests
         public SimulationJobTests()
         {
             // As Form1_Load: the sample room, then the largest dimension through the text box.
-            Private.Set(_form, "_openXMLFileDialog", new OpenFileDialog { FileName = "SampleRoom2_export.xml" });
-            Private.Call(_form, "OpenXMLFileDialog_FileOk", null, null);
+            Private.OpenWallFile(_form, "SampleRoom2_export.xml");
             Control("textBoxLargestDim").Text = "7.575";
             Click("buttonSetLargestDim_Click");
         }
@@ -33,12 +32,7 @@ namespace EldaVan.Tests
 
         CSimulationSpace Space => Field<CSimulationSpace>("_simulationSpace");
 
-        float[,,] Pressure()
-        {
-            var p = new float[Space.KindE.X, Space.KindE.Y, Space.KindE.Z];
-            Field<Cudafy.Host.GPGPU>("_gpu").CopyFromDevice(Space.TheSoundField.DevP, p);
-            return p;
-        }
+        float[,,] Pressure() => SimulationRuleTests.Pressure(Space, Field<Cudafy.Host.GPGPU>("_gpu"));
 
         static bool IsWhite(Color c) => c.R == 255 && c.G == 255 && c.B == 255;
 

@@ -24,10 +24,10 @@ namespace EldaVan.Tests
             return space;
         }
 
-        float[,,] Pressure(CSimulationSpace space)
+        internal static float[,,] Pressure(CSimulationSpace space, GPGPU gpu)
         {
-            var p = new float[16, 10, 6];
-            _gpu.CopyFromDevice(space.TheSoundField.DevP, p);
+            var p = new float[space.KindE.X, space.KindE.Y, space.KindE.Z];
+            gpu.CopyFromDevice(space.TheSoundField.DevP, p);
             return p;
         }
 
@@ -40,9 +40,9 @@ namespace EldaVan.Tests
 
             calc.Execute();
             calc.Execute();
-            var early = Pressure(space).Cast<float>().Count(p => p != 0);
+            var early = Pressure(space, _gpu).Cast<float>().Count(p => p != 0);
             for (var i = 0; i < 70; i++) calc.Execute();
-            var p72 = Pressure(space);
+            var p72 = Pressure(space, _gpu);
 
             Assert.True(p72.Cast<float>().Count(p => p != 0) > early);
             Assert.All(Enumerable.Range(0, walls.Length), i => Assert.True(walls[i / 60, i / 6 % 10, i % 6] == 0 || p72[i / 60, i / 6 % 10, i % 6] == 0));
