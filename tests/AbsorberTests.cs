@@ -9,7 +9,7 @@ namespace EldaVan.Tests
 {
     public class AbsorberTests
     {
-        static AbsorberDatabaseEntry Entry(int id) =>
+        internal static AbsorberDatabaseEntry Entry(int id) =>
             new AbsorberDatabase("absorpsjonsdatabasen til lannerio MATERIAL-MC-jan2008.LI8").Database.Single(e => e.ID == id);
 
         [Fact]

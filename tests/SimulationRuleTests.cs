@@ -18,7 +18,7 @@ namespace EldaVan.Tests
             var grid = new GridSettings();
             grid.Setup(7.575f / 16);
             var space = new CSimulationSpace(_room.Extent.KindE, _gpu, new[] { new Source(8, 3, 3, 440f, 0.02f, 0, 0) },
-                new[] { new Microphone(3, 8, 3) }, grid);
+                new[] { new Microphone(3, 8, 3), new Microphone(9, 4, 3) }, grid);
             space.SetMaterialFrom(_room);
             space.WallAbsorberAssociations = new WallAbsorberAssociations(_room.ProduceMaterialsArray());
             return space;
@@ -41,7 +41,9 @@ namespace EldaVan.Tests
             calc.Execute();
             calc.Execute();
             var early = Pressure(space, _gpu).Cast<float>().Count(p => p != 0);
-            for (var i = 0; i < 70; i++) calc.Execute();
+            for (var i = 0; i < 62; i++) calc.Execute();
+            var first64 = (float[,])space.GetRecordings().Clone();
+            for (var i = 0; i < 8; i++) calc.Execute();
             var p72 = Pressure(space, _gpu);
 
             Assert.True(p72.Cast<float>().Count(p => p != 0) > early);
@@ -50,6 +52,19 @@ namespace EldaVan.Tests
             Assert.Equal(128, space.RecordingsLength);
             Assert.Equal(0f, recordings[0, 0]);
             Assert.Contains(Enumerable.Range(65, 7), i => recordings[0, i] != 0);
+            // Growing the buffer keeps every microphone's samples in its own row.
+            Assert.Contains(Enumerable.Range(0, 64), i => first64[1, i] != 0);
+            Assert.All(Enumerable.Range(0, 64), i => Assert.Equal(first64[1, i], recordings[1, i]));
+        }
+
+        [Fact]
+        public void TheAbsorptionTableHoldsEachPairedMaterialsValueAt125Hz()
+        {
+            var space = Prepare();
+            space.WallAbsorberAssociations.Associate(0, AbsorberTests.Entry(4));
+            space.WallAbsorberAssociations.Associate(2, AbsorberTests.Entry(6));
+
+            Assert.Equal(new[] { 0.06f, 0f, 0.35f, 0f }, space.DevAbsorption);
         }
 
         [Fact]
@@ -71,6 +86,8 @@ namespace EldaVan.Tests
                     {
                         var wall = axis == SliceDimension.X ? walls[3, i, j] : axis == SliceDimension.Y ? walls[j, 3, i] : walls[i, j, 3];
                         Assert.Equal(wall != 0, image.GetPixel(i, j).ToArgb() == -1);
+                        // Air is drawn with hues from red towards yellow.
+                        Assert.True(wall != 0 || image.GetPixel(i, j).R > image.GetPixel(i, j).B);
                     }
             }
         }
@@ -121,11 +138,11 @@ namespace EldaVan.Tests
         [Fact]
         public void MutateKeepsWhatIsPassedAsMinusOneOrNaN()
         {
-            var source = new Source(1, 2, 3, 440f, 0.02f, 0, 1);
+            var source = new Source(1, 2, 3, 440f, 0.02f, 5, 1);
 
             source.Mutate(-1, 7, -1, float.NaN, 3f, -1);
 
-            Assert.Equal(new[] { 1, 7, 3, 1 }, new[] { source.X, source.Y, source.Z, source.Type });
+            Assert.Equal(new[] { 1, 7, 3, 1, 5 }, new[] { source.X, source.Y, source.Z, source.Type, source.InvokeAtGeneration });
             Assert.Equal(new[] { 440f, 3f }, new[] { source.Frequency, source.PressureAmplitude });
         }
     }

@@ -227,7 +227,7 @@ namespace EldaVan.FDTD
         {
             get
             {
-                var absorption = new float[1];
+                var absorption = new float[this.WallAbsorberAssociations == null ? 1 : this.WallAbsorberAssociations.Count];
 
                 if (this.WallAbsorberAssociations != null) {
                 var i = 0;
@@ -273,7 +273,10 @@ namespace EldaVan.FDTD
                     // "duplicate duplicate" required: load into buffer, load buffer into new structure:
                     var oldRecordings = this._devRecordings;
                     this._devRecordings = this._gpu.Allocate(this._recordings);
-                    this._gpu.CopyOnDevice(oldRecordings, 0, this._devRecordings, 0, oldRecordingsLength);
+                    // Each microphone's row goes to the start of its row in the wider buffer.
+                    for (var mic = 0; mic < this._theMicrophones.Length; mic++)
+                        this._gpu.CopyOnDevice(oldRecordings, mic * oldRecordingsLength, this._devRecordings, mic * this._recordingsLength, oldRecordingsLength);
+                    this._gpu.Free(oldRecordings);
                 }
 
                 return this._devRecordings;

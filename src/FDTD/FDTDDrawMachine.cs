@@ -91,6 +91,7 @@ namespace EldaVan.FDTD
             _gpu.CopyFromDevice(_devDestinationImage, destinationImage);
             // The copy runs after the launch, so it reads the finished image before the buffer is
             // freed.
+            if (_bmp != null) _bmp.Dispose();
             _bmp = ComputeBitmap(destinationImage, _imageW, _iHeight);
             _gpu.Free(_devDestinationImage);
         }
@@ -103,12 +104,13 @@ namespace EldaVan.FDTD
             {
                 for (var k = 0; k < height; k++)
                 {
-                    // Writes row-major (y * width + x) bytes for Format32bppArgb; assumes the
-                    // stride equals width * 4, which holds for 32-bit pixels.
+                    // Writes row-major (y * width + x) bytes for Format32bppArgb, which lies in
+                    // memory in the kernel's BGRA order; assumes the stride equals width * 4,
+                    // which holds for 32-bit pixels.
                     var ji = j + k * width;
-                    array[ji * Four] = fromImage[j, k, 2];
+                    array[ji * Four] = fromImage[j, k, 0];
                     array[ji * Four + 1] = fromImage[j, k, 1];
-                    array[ji * Four + 2] = fromImage[j, k, 0];
+                    array[ji * Four + 2] = fromImage[j, k, 2];
                     array[ji * Four + 3] = fromImage[j, k, 3];
                 }
             }
@@ -289,8 +291,7 @@ namespace EldaVan.FDTD
 
             byte red, green, blue;
             SetHSV(hue, white, black, out red, out green, out blue);
-            // Stored in BGRA order; ComputeBitmap swaps channels 0 and 2 again when it builds the
-            // bitmap.
+            // Stored in BGRA order, the byte order of a Format32bppArgb bitmap.
             dest[i, j, 0] = blue;
             dest[i, j, 1] = green;
             dest[i, j, 2] = red;

@@ -54,7 +54,7 @@ namespace EldaVan.FDTD
             float frequency2 = float.IsNaN(frequency) ? source.Frequency : frequency;
             float pressureAmplitude2 = float.IsNaN(pressureAmplitude) ? source.PressureAmplitude : pressureAmplitude;
             int type2 = type == -1 ? source.Type : type;
-            this = new Source(x2, y2, z2, frequency: frequency2, pressureAmplitude: pressureAmplitude2, type: type2);
+            this = new Source(x2, y2, z2, frequency: frequency2, pressureAmplitude: pressureAmplitude2, invokeAtGeneration: source.InvokeAtGeneration, type: type2);
         }
 
     }
