@@ -69,7 +69,9 @@ namespace EldaVan.FDTD {
             this._gpu.StartTimer();
 
             // The generation passed is the value before the increment, so the first step drives
-            // the sources at t = 0.
+            // the sources at t = 0. Part 1 updates the velocities and part 2 the pressures, in two
+            // launches, so that every block's velocities are written before any block reads them.
+            for (var part = 1; part <= 2; part++)
             this._gpu.Launch(this._simulationSpace._blocks, this._simulationSpace._threads, -1)
                 .CalcKernel(
                              this._simulationSpace.DevTheGridSettingsArray, this._simConfig.DoMur ? 1 : 0,
@@ -81,7 +83,7 @@ namespace EldaVan.FDTD {
                              this._simulationSpace.KindE,
                              this._simulationSpace.DevTheSources,
                              this._simulationSpace.DevTheMicrophoneStructs,
-                             this.Generation
+                             this.Generation, part
                 );
 
             this._elapsedTimeInMilliseconds = this._gpu.StopTimer();
@@ -90,7 +92,8 @@ namespace EldaVan.FDTD {
 
         /// <summary>
         /// Each thread walks every z in its column. It first updates the velocities from pressure
-        /// differences to the +1 neighbours, then updates pressure from those velocities.
+        /// differences to the +1 neighbours, then updates pressure from those velocities. Part 1
+        /// runs only the velocities, part 2 only the pressures, and 0 both.
         /// </summary>
         [Cudafy]
         public static void CalcKernel
@@ -100,7 +103,7 @@ namespace EldaVan.FDTD {
             float[,,] vert, 
             float[,,] zData,
             byte[,,] mat,
-            KindExtent ex, Source[] srcs, MicrophoneStruct[] mics, int generation)
+            KindExtent ex, Source[] srcs, MicrophoneStruct[] mics, int generation, int part)
         {
             // Only element 0 is read; the array form exists only to hand the settings to the
             // device.
@@ -113,6 +116,7 @@ namespace EldaVan.FDTD {
             // return here.
             if (x >= ex.X || y >= ex.Y) return;
 
+            if (part != 2)
             for (var z = 0; z < ex.Z; z++) {
                 // The material is in the low three bits, and 0 means air; the other bits of the
                 // byte never affect propagation.
@@ -151,7 +155,7 @@ namespace EldaVan.FDTD {
             }
 
             // BEGIN 1st bloc: 
-            if (doMur != 0)
+            if (doMur != 0 && part != 2)
             {
 
                 // The Mur boundary nudges each outer face velocity by its inward neighbour, scaled
@@ -179,8 +183,9 @@ namespace EldaVan.FDTD {
                 }
             }
             // All threads of the block must finish the velocity pass before any pressure reads its
-            // neighbouring velocities.
-            thread.SyncThreads();
+            // neighbouring velocities; this covers one block only.
+            if (part == 0)
+                thread.SyncThreads();
 
             // BEGIN 2nd bloc:
             // Calculate pressure as limit of:
@@ -188,6 +193,7 @@ namespace EldaVan.FDTD {
             // Note:
             // Excludes x, y = 0 because then 
             // there can be no motion towards x, y < 0
+            if (part != 1)
             for (var z = 0; z < ex.Z; z++) {
                 // Non-air cells are forced to zero pressure on every step.
                 if ((mat[x, y, z] & 7) == 0)

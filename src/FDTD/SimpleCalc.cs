@@ -64,10 +64,12 @@ namespace EldaVan.FDTD
 
             _gpu.LoadModule(_thisModule,true);
             
-            // Part 0 runs the speed and pressure updates in one launch.
-            _gpu.Launch(blocks, threads).SimpleCalcKernel(
+            // Part 1 updates the speeds and part 2 the pressures, in two launches, so that every
+            // block's speeds are written before any block reads them.
+            for (byte part = 1; part <= 2; part++)
+                _gpu.Launch(blocks, threads).SimpleCalcKernel(
                                  devP, devHoriz, devVert, devZSpeeds,
-                                 kindE, devGridSettingsArray, 0, devSources, devMicrophones, devRecordings,
+                                 kindE, devGridSettingsArray, part, devSources, devMicrophones, devRecordings,
                                  devMaterialData, devAdjacentSurfaces, devAbsorption, generation);
         }
 		public void Execute() {
@@ -201,9 +203,10 @@ namespace EldaVan.FDTD
                                 ) / 0.02F);
                         } else if (src.Type == 1 && x == src.X && y == src.Y && z == src.Z) {
                             // Type 1 is a sweep from 15 Hz that rises by GridMaxFreq per second,
-                            // written into the source cell every generation.
+                            // written into the source cell every generation. Its phase is
+                            // 2*pi*(15*t + GridMaxFreq*t*t/2).
                             float t = generation*gridSettings.DT;
-                            float freq = 15.0F + gridSettings.GridMaxFreq*t;
+                            float freq = 15.0F + 0.5F*gridSettings.GridMaxFreq*t;
                             float phi = 2F*Cudafy.GMath.PI*freq;
                             p[x, y, z] = src.PressureAmplitude*Cudafy.GMath.Sin(phi*t);
                         }
