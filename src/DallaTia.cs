@@ -33,7 +33,7 @@ namespace EldaVan
 
             _simulationSpace = simulationSpace;
 
-            _zed.GraphPane.XAxis.Scale.Max = _simulationSpace.GridSettings.GridMaxFreq;
+            _zed.GraphPane.XAxis.Scale.Max = _simulationSpace.RecordingsLength * _simulationSpace.GridSettings.DT;
 
             _simulationSpace.GenerationChanged += _simulationSpace_GenerationChanged;
         }
@@ -70,6 +70,9 @@ namespace EldaVan
                 // Sample i lies at i·DT seconds; with DT = 1e-4, sample 10 is at 1 ms.
                 timeArray1[i] = i*_simulationSpace.GridSettings.DT;
             }
+
+            // The time axis spans the recordings, which grow as the run goes on.
+            _zed.GraphPane.XAxis.Scale.Max = timeArray1.Length * _simulationSpace.GridSettings.DT;
 
             double[] pressureArray1 = new double[_simulationSpace.RecordingsLength];
             var array1 = _simulationSpace.GetRecordings();

@@ -635,19 +635,25 @@ namespace EldaVan {
 		private void FDTDRedraw() {
 			if (_drawMachineXZ != null) {
 				_drawMachineXZ.Launch();
+				var oldZY = pictureBoxZY.Image;
 				pictureBoxZY.Image = new System.Drawing.Bitmap(_drawMachineXZ.Bitmap, pictureBoxZY.Size);
+				if (oldZY != null) oldZY.Dispose();
 				pictureBoxZY.Refresh();
 			}
 
 			if (_drawMachineXY != null) {
 				_drawMachineXY.Launch();
+				var oldXY = pictureBoxXY.Image;
 				pictureBoxXY.Image = new System.Drawing.Bitmap(_drawMachineXY.Bitmap, pictureBoxXY.Size);
+				if (oldXY != null) oldXY.Dispose();
 				pictureBoxXY.Refresh();
 			}
 
 			if (_drawMachineZY != null) {
 				_drawMachineZY.Launch();
+				var oldXZ = pictureBoxXZ.Image;
 				pictureBoxXZ.Image = new System.Drawing.Bitmap(_drawMachineZY.Bitmap, pictureBoxXZ.Size);
+				if (oldXZ != null) oldXZ.Dispose();
 				pictureBoxXZ.Refresh();
 			}
 		}

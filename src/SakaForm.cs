@@ -354,7 +354,8 @@ namespace EldaVan
 
 		private void buttonSetLargestDim_Click(object sender, EventArgs e) {
 			float res;
-			var success = Single.TryParse(textBoxLargestDim.Text, out res);
+			// Read as the start writes the default, whatever the machine's culture.
+			var success = Single.TryParse(textBoxLargestDim.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out res);
 			if (success) {
 				labelSetOK.Text = @"OK";
 				_simulationSpaceLargestDimension = res;

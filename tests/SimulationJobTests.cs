@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using EldaVan.FDTD;
@@ -42,7 +43,14 @@ namespace EldaVan.Tests
         [Fact]
         public void PrepareBuildsTheSpaceFromTheRoom()
         {
+            // The default length is read the same where the decimal separator is a comma.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try { Click("buttonSetLargestDim_Click"); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
             Click("ButtonPrepareClick");
+
+            Assert.Equal(7.575f / 16, Space.GridSettings.DX, 6);
 
             Assert.Equal(new[] { 16, 10, 6 }, new[] { Space.KindE.X, Space.KindE.Y, Space.KindE.Z });
             var walls = Space.TheWalls.DevMaterialData;
@@ -79,6 +87,12 @@ namespace EldaVan.Tests
 
             Assert.Equal("2", Control("labelGeneration").Text);
             Assert.NotEqual(afterPulse[9, 3, 3], Pressure()[9, 3, 3]);
+            // The microphone's graph has time on its axis, over the recordings as they grow.
+            var time = Field<ZedGraph.ZedGraphControl>("zg1").GraphPane.XAxis.Scale;
+            Assert.Equal(64 * Space.DT, time.Max, 6);
+            Space.Generation = 64;
+            Click("ButtonIterateClick");
+            Assert.Equal(128 * Space.DT, time.Max, 6);
             Assert.All(new[] { "pictureBoxXY", "pictureBoxZY", "pictureBoxXZ" }, n => Assert.NotNull(Field<PictureBox>(n).Image));
             // Slice 0 of Z is the floor.
             Assert.All(Pixels(Field<FDTDDrawMachine>("_drawMachineXY").Bitmap), c => Assert.True(IsWhite(c)));
