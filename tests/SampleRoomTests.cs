@@ -62,6 +62,8 @@ namespace EldaVan.Tests
             Assert.Equal(new[] { "B", "A" }, model.ProduceMaterialsArray());
             Assert.Equal(new[] { 0, 1, 2, 0 }, model.Cells.Select(c => c.Position.X));
             Assert.Equal(new[] { 0, 1, 2, 3 }, model.Cells.Select(c => c.Position.Y));
+            // All cells share one z, so that axis has one cell.
+            Assert.Equal(new[] { 0, 0, 0, 0 }, model.Cells.Select(c => c.Position.Z));
             // A position without a material keeps index 0.
             Assert.Equal(new byte[] { 1, 2, 1, 1 }, model.Cells.Select(c => c.MaterialByte));
         }

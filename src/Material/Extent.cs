@@ -148,7 +148,8 @@ namespace EldaVan.Material {
                 break;
             }
 
-            return this._floatRanges[dimension].Span / n;
+            // One cell on an axis has no gap; its one coordinate maps to index 0 with any step.
+            return n > 0 ? this._floatRanges[dimension].Span / n : 1;
         }
 
         /// <summary>

@@ -6,14 +6,13 @@ namespace EldaVan.Material
     {
         private string _msg;
 
-        public ExtentDimensionException(string message)
+        public ExtentDimensionException(string message) : base(message)
         {
             Message = message;
         }
 
         /// <summary>
-        /// This hides Exception.Message, so code reading through an Exception reference gets the
-        /// base message.
+        /// This hides Exception.Message; the base holds the same message.
         /// </summary>
         public new string Message
         {

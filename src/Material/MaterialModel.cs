@@ -63,9 +63,8 @@ namespace EldaVan.Material
         public MaterialModel(Extent ex) {
             _cellCount = 0;
             _cells = null;
-            // Sets the material map to null, so MaterialNames and ProduceMaterialsArray fail on
-            // models built from an extent.
-            _materialNames = null;
+            // A model built from an extent has no materials.
+            _materialNames = new Dictionary<string, int>();
             FromExtentOpenSpace(ex);
         }
         public MaterialModel(string filename) {
@@ -129,7 +128,7 @@ namespace EldaVan.Material
                 _extent.SetFloatRange(xyz[0], min, max);
             }
             _cells = new Cell[_cellCount];
-            var positions = root.Elements("position");
+            var positions = root.Descendants("position");
             int j = 0; // FI: itemindex
             foreach(var node in positions) {
                 var c = new Cell(0);
