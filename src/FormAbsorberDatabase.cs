@@ -350,6 +350,7 @@ namespace EldaVan
         private void ButtonLoadAbsorptionTextFileClick(object sender, EventArgs e)
         {
             // A new dialog is made on every click, and its FileOk handler loads the chosen file.
+            if (_openAbsorptionTextFileDialog != null) _openAbsorptionTextFileDialog.Dispose();
             _openAbsorptionTextFileDialog = new OpenFileDialog
             {
                 DefaultExt = ".LI8",

@@ -141,8 +141,8 @@ namespace EldaVan.FDTD
                 return;
 
             // Channel 0 grows with x+y, e.g. x+y=4 gives 127.5, stored as 127; it reaches 255 at
-            // x+y=8.
-            dest[x, y, 0] = (byte)((x + y) / 8.0f * 255);
+            // x+y=8 and stays there.
+            dest[x, y, 0] = (byte)((x + y < 8 ? x + y : 8) / 8.0f * 255);
             dest[x, y, 1] = 0;
             dest[x, y, 2] = 0;
             dest[x, y, 3] = 255; // Fully opaque (an alpha value of 255)
