@@ -30,10 +30,9 @@ namespace EldaVan
         {
             get
             {
-                var wallAbsorberAssociations = _wallAbsorberAssociations;
-                return wallAbsorberAssociations.AbsorberMappings[_index] == null ? 
-                    null : string.Format("d={0:0.00}, abs={1}", wallAbsorberAssociations.AbsorberMappings[_index].d, 
-                    wallAbsorberAssociations.AbsorberMappings[_index].AbsorberCoefficients.ToBandCoefficients().Alpha125HzBand);
+                return _wallAbsorberAssociations.AbsorberMappings[_index] == null ? 
+                    null : string.Format("d={0:0.00}, abs={1}", _wallAbsorberAssociations.AbsorberMappings[_index].d, 
+                    _wallAbsorberAssociations.AbsorberMappings[_index].AbsorberCoefficients.ToBandCoefficients().Alpha125HzBand);
             }
         }
     }

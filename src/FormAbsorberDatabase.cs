@@ -173,8 +173,7 @@ namespace EldaVan
         {
             if (_openAbsorptionTextFileDialog == null)
                 return;
-            string fileNName = _openAbsorptionTextFileDialog.FileName;
-            LoadAbsorptionDatabaseAndPrepareDatagridview(fileNName);
+            LoadAbsorptionDatabaseAndPrepareDatagridview(_openAbsorptionTextFileDialog.FileName);
         }
 
         private void LoadAbsorptionDatabaseAndPrepareDatagridview(string filename)

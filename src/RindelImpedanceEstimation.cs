@@ -335,14 +335,12 @@ namespace EldaVan
                         float denom1 = 2*GMath.PI*
                                        FrequencyBandFrequencyValue(FrequencyBand.Band500Hz);
                         float num2 = Math.Abs(_imaginaryTerms[FrequencyBand.Band500Hz]);
-                        float denom2 = denom1;
-                        float term1 = num2/denom2;
+                        float term1 = num2/denom1;
 
                         float denom3 = 2*GMath.PI*
                                        FrequencyBandFrequencyValue(FrequencyBand.Band250Hz);
                         float num4 = Math.Abs(_imaginaryTerms[FrequencyBand.Band250Hz]);
-                        float denom4 = denom3;
-                        float term2 = num4/denom4;
+                        float term2 = num4/denom3;
 
                         return (term1 + term2)*0.5f;
                     }
@@ -372,8 +370,7 @@ namespace EldaVan
 
                         // The denominator is fixed at (2π)²·(1000² − 125²) ≈ 3.886e7, so it is
                         // never zero.
-                        float m = nom2/denomPlus;
-                        return m;
+                        return nom2/denomPlus;
                     }
                 default:
                     // Should never get here.
@@ -452,8 +449,7 @@ namespace EldaVan
                     hardOrSoft = ResistanceTermSolutionType.Soft;
 
                 // R is the EstimatedResistanceTerm.
-                var r = alphaSoneDown + ((hardOrSoft == ResistanceTermSolutionType.Hard) ? +inSqrt : -inSqrt);
-                return r;
+                return alphaSoneDown + ((hardOrSoft == ResistanceTermSolutionType.Hard) ? +inSqrt : -inSqrt);
             }
 
             throw new InvalidEnumArgumentException(

@@ -247,7 +247,7 @@ namespace EldaVan
 		private void TrackBarSourceSPLScroll(object sender, EventArgs e) {
 			if (_simulationSpace == null) return;
 			var oldSource = _simulationSpace.GetSource(0);
-			float pressureAmplitude = EldaVan.FDTD.Toolbox.DecibelsRefSPL0ToPressure(trackBarSourceSPL.Value);
+			float pressureAmplitude = Toolbox.DecibelsRefSPL0ToPressure(trackBarSourceSPL.Value);
 
 			// create a new souce where only amplitude differs
 			oldSource.Mutate(-1, -1, -1, float.NaN, pressureAmplitude, -1);
@@ -490,9 +490,6 @@ namespace EldaVan
 		#endregion
 
 		private void _gridAssoc_SelectionChanged(object sender, EventArgs e) {
-			DataGridViewSelectedRowCollection s = _gridAssoc.SelectedRows;
-
-
 		}
 	}
 }

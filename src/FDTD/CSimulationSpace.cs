@@ -327,8 +327,7 @@ namespace EldaVan.FDTD
         /// Returns the generation from before the increment; the setter raises GenerationChanged.
         /// </summary>
         internal int NextGeneration() {
-            int result = this.Generation++;
-            return result;
+            return this.Generation++;
         }
 
         public virtual void OnGenerationChanged(int generation)

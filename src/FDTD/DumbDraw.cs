@@ -45,16 +45,16 @@ namespace EldaVan.FDTD
             switch (_displaySettings.SliceDimension)
             {
                 case SliceDimension.X:
-                    _imageW = (int)_simulationSpace.KindE.Y;
-                    _iHeight = (int)_simulationSpace.KindE.Z;
+                    _imageW = _simulationSpace.KindE.Y;
+                    _iHeight = _simulationSpace.KindE.Z;
                     break;
                 case SliceDimension.Y:
-                    _imageW = (int) _simulationSpace.KindE.Z;
-                    _iHeight = (int) _simulationSpace.KindE.X;
+                    _imageW = _simulationSpace.KindE.Z;
+                    _iHeight = _simulationSpace.KindE.X;
                     break;
                 case SliceDimension.Z:
-                    _imageW = (int) _simulationSpace.KindE.X;
-                    _iHeight = (int) _simulationSpace.KindE.Y;
+                    _imageW = _simulationSpace.KindE.X;
+                    _iHeight = _simulationSpace.KindE.Y;
                     break;
                 default:
                     _imageW = 0;
@@ -87,13 +87,10 @@ namespace EldaVan.FDTD
 
                 var hostSpeeds = new float[_simulationSpace.KindE.X, _simulationSpace.KindE.Y, _simulationSpace.KindE.Z];
 
-                var theSimulationSpace = _simulationSpace;
-                var displaySettings = _displaySettings;
-
-                _gpu.CopyToDevice(hostP, theSimulationSpace.TheSoundField.DevP);
-                _gpu.CopyToDevice(hostSpeeds, theSimulationSpace.TheSoundField.DevHorizontalSpeeds);
-                _gpu.CopyToDevice(hostSpeeds, theSimulationSpace.TheSoundField.DevVerticalSpeeds);
-                _gpu.CopyToDevice(hostSpeeds, theSimulationSpace.TheSoundField.DevZSpeeds);
+                _gpu.CopyToDevice(hostP, _simulationSpace.TheSoundField.DevP);
+                _gpu.CopyToDevice(hostSpeeds, _simulationSpace.TheSoundField.DevHorizontalSpeeds);
+                _gpu.CopyToDevice(hostSpeeds, _simulationSpace.TheSoundField.DevVerticalSpeeds);
+                _gpu.CopyToDevice(hostSpeeds, _simulationSpace.TheSoundField.DevZSpeeds);
 
                 // Blocks are rounded up to cover the image; with BlockDim 16, a width of 100 gives
                 // 7 blocks (112 threads), and the extra 12 exit at the bounds check.
@@ -103,16 +100,16 @@ namespace EldaVan.FDTD
                 #region Kernel call
                 _gpu.Launch(block, thread).DumbDrawKernel
                     (
-                        theSimulationSpace.TheSoundField.DevP,
-                        theSimulationSpace.TheSoundField.DevHorizontalSpeeds,
-                        theSimulationSpace.TheSoundField.DevVerticalSpeeds,
-                        theSimulationSpace.TheSoundField.DevZSpeeds,
+                        _simulationSpace.TheSoundField.DevP,
+                        _simulationSpace.TheSoundField.DevHorizontalSpeeds,
+                        _simulationSpace.TheSoundField.DevVerticalSpeeds,
+                        _simulationSpace.TheSoundField.DevZSpeeds,
                         _devDestinationImage,
-                        theSimulationSpace.TheWalls.DevMaterialData,
-                        scalePressure: displaySettings.ScalePressure,
-                        scaleBoth: displaySettings.ScaleBoth,
-                        displaySlice: displaySettings.DisplaySlice,
-                        sliceDimension: displaySettings.SliceDimensionInt,
+                        _simulationSpace.TheWalls.DevMaterialData,
+                        scalePressure: _displaySettings.ScalePressure,
+                        scaleBoth: _displaySettings.ScaleBoth,
+                        displaySlice: _displaySettings.DisplaySlice,
+                        sliceDimension: _displaySettings.SliceDimensionInt,
                         imgEx: new KindExtent { X = _imageW, Y = _iHeight, Z = 1 }
                     );
                 #endregion Kernel call

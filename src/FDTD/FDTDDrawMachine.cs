@@ -69,22 +69,18 @@ namespace EldaVan.FDTD
             var gridDim = new dim3(Toolbox.RoundUpDiv(_imageW, CudaSettings.BlockDim), Toolbox.RoundUpDiv(_iHeight, CudaSettings.BlockDim));
             var blockDim = new dim3(CudaSettings.BlockDim, CudaSettings.BlockDim);
 
-            var displaySettings = _displaySettings;
-            var simulationSpace = _simulationSpace;
-            var displaySlice = displaySettings.DisplaySlice;
-            var sliceDimensionInt = displaySettings.SliceDimensionInt;
-            _gpu.Launch(gridDim, blockDim).FDTDDrawKernel(simulationSpace.TheSoundField.DevP,
-                simulationSpace.TheSoundField.DevHorizontalSpeeds,
-                simulationSpace.TheSoundField.DevVerticalSpeeds,
-                simulationSpace.TheSoundField.DevZSpeeds,
+            _gpu.Launch(gridDim, blockDim).FDTDDrawKernel(_simulationSpace.TheSoundField.DevP,
+                _simulationSpace.TheSoundField.DevHorizontalSpeeds,
+                _simulationSpace.TheSoundField.DevVerticalSpeeds,
+                _simulationSpace.TheSoundField.DevZSpeeds,
                 _devDestinationImage,
-                simulationSpace.TheWalls.DevMaterialData,
-                scalePressure: displaySettings.ScalePressure,
-                scaleBoth: displaySettings.ScaleBoth,
-                srcs: simulationSpace.DevTheSources,
-                mics: simulationSpace.DevTheMicrophoneStructs,
-                displaySlice: displaySlice,
-                sliceDimension: sliceDimensionInt,
+                _simulationSpace.TheWalls.DevMaterialData,
+                scalePressure: _displaySettings.ScalePressure,
+                scaleBoth: _displaySettings.ScaleBoth,
+                srcs: _simulationSpace.DevTheSources,
+                mics: _simulationSpace.DevTheMicrophoneStructs,
+                displaySlice: _displaySettings.DisplaySlice,
+                sliceDimension: _displaySettings.SliceDimensionInt,
                 imgEx: new KindExtent() { X = _imageW, Y = _iHeight, Z = 1 });
 
             var destinationImage = new byte[_imageW, _iHeight, Four];
@@ -147,8 +143,7 @@ namespace EldaVan.FDTD
 
             if (s == 0.0f)
             {
-                var bf = v;
-                outb = bf; outr = bf; outg = bf;
+                outb = v; outr = v; outg = v;
             }
             else
             {
@@ -228,7 +223,7 @@ namespace EldaVan.FDTD
 
             // Averages the two neighbouring staggered speed samples; on the first row or column
             // the offset is 0, so the same sample is used twice instead of reading index -1.
-            var leq0Int = (byte)(0 < i ? 1 : 0);
+            var leq0Int = 0 < i ? 1 : 0;
             switch (sliceDimension)
             {
                 case 0:
@@ -243,7 +238,7 @@ namespace EldaVan.FDTD
             }
 
             float h;
-            var leq0Int2 = (byte)(0 < j ? 1 : 0);
+            var leq0Int2 = 0 < j ? 1 : 0;
             switch (sliceDimension)
             {
                 case 0:

@@ -61,8 +61,7 @@ namespace EldaVan.FDTD
         internal dim3 ToDim3()
         {
             // Only X and Y go into the dim3; Z is not used.
-            dim3 dim = new dim3(X, Y);
-            return dim;
+            return new dim3(X, Y);
         }
     }
 }

@@ -47,14 +47,13 @@ namespace EldaVan.FDTD
             float pressureAmplitude = float.NaN,
             int type = -1
             ) {
-            var source = this;
-            int x2 = x == -1 ? source.X : x;
-            int y2 = y == -1 ? source.Y : y;
-            int z2 = z == -1 ? source.Z : z;
-            float frequency2 = float.IsNaN(frequency) ? source.Frequency : frequency;
-            float pressureAmplitude2 = float.IsNaN(pressureAmplitude) ? source.PressureAmplitude : pressureAmplitude;
-            int type2 = type == -1 ? source.Type : type;
-            this = new Source(x2, y2, z2, frequency: frequency2, pressureAmplitude: pressureAmplitude2, invokeAtGeneration: source.InvokeAtGeneration, type: type2);
+            int x2 = x == -1 ? X : x;
+            int y2 = y == -1 ? Y : y;
+            int z2 = z == -1 ? Z : z;
+            float frequency2 = float.IsNaN(frequency) ? Frequency : frequency;
+            float pressureAmplitude2 = float.IsNaN(pressureAmplitude) ? PressureAmplitude : pressureAmplitude;
+            int type2 = type == -1 ? Type : type;
+            this = new Source(x2, y2, z2, frequency: frequency2, pressureAmplitude: pressureAmplitude2, invokeAtGeneration: InvokeAtGeneration, type: type2);
         }
 
     }

@@ -25,9 +25,7 @@ namespace EldaVan.FDTD
             // changes the cache file name.
             var stackTrace = new StackTrace(1 /* Skip 1 frames (the last one that called Cudafy)*/);
             var frame = stackTrace.GetFrame(0);
-            string preliminary = "complete";
-
-            preliminary = string.Format("{0}.{1}.cdfy", frame.GetMethod().DeclaringType.FullName,
+            string preliminary = string.Format("{0}.{1}.cdfy", frame.GetMethod().DeclaringType.FullName,
                                         frame.GetMethod().Name);
             var newLocal = CudafyModule.TryDeserialize(preliminary);
             var forceAtAnyCost = false;
@@ -42,7 +40,6 @@ namespace EldaVan.FDTD
                 // Each type is translated on its own and the sources are concatenated; the last
                 // module receives the combined code before compiling.
                 foreach (var t in types) {
-                    v = null;
                     var arch = eArchitecture.sm_11;
                     k = CudafyTranslator.Cudafy(ePlatform.x64, arch, v, false, t);
                     km.CudaSourceCode += k.CudaSourceCode;

@@ -98,12 +98,11 @@ namespace EldaVan.Material {
         /// width of 400.
         /// </summary>
         public cudaExtent ToCudaExtent() {
-            cudaExtent result = new cudaExtent {
+            return new cudaExtent {
                 height = (SizeT)Y,
                 depth = (SizeT)Z,
                 width = (SizeT)(X * sizeof(float))
             };
-            return result;
         }
 
         private void SetFloatRange(int dimension, float min, float max)

@@ -39,9 +39,7 @@ namespace EldaVan.Material
             int i = 0;
             foreach(var xyz in XYZ) {
                 var distinct = (from e in docRoot.Descendants(xyz)
-                               select (float)e
-                               into f
-                               select f).Distinct();
+                               select (float)e).Distinct();
                 arr[i++] = distinct.Count();
             }
             
@@ -49,9 +47,7 @@ namespace EldaVan.Material
         }
         private static IEnumerable<String> GetMaterialNames(XContainer docRoot) {
             var materialNames = (from e in docRoot.Descendants("material")
-                                select e.Value
-                               into f
-                                select f).Distinct();
+                                select e.Value).Distinct();
 
             return materialNames.ToArray<String>();
         }
@@ -146,7 +142,7 @@ namespace EldaVan.Material
                     // nearest step, e.g. 1.26 with min 1.0 and step 0.1 gives index 3.
                     var abspos = (float) node.Element( xyz ) - _extent.FloatRanges[i].Min;
                     var halfstepresized = (int)(abspos/_extent.GetStepSize(i) + 0.5f); // 0.5 for rounding to int upwards if needed.
-                    p[i] = (halfstepresized);
+                    p[i] = halfstepresized;
                 }
                 c.Position = p;
                 _cells[j] = c;
