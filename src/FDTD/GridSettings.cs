@@ -53,7 +53,7 @@ namespace EldaVan.FDTD
         internal void Setup(float dx)
         {
             // We find that 5 cells per wavelength is stable and requires manageable computational effort. Shaw et al. find 6 cells per wavelength stable. Nujic (2006) 8 to 10.
-            Impedance = 413.006320f;
+            Impedance = AirIntrinsicProperties.Impedance;
             R0 = AirIntrinsicProperties.R0;
             Rk = AirIntrinsicProperties.Rk;
             C0 = AirIntrinsicProperties.C0;

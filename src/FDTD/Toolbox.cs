@@ -15,12 +15,12 @@ namespace EldaVan.FDTD
         public static float DecibelsRefSPL0ToPressure(float dB)
         {
             // 0 dB gives 20 uPa, and 94 dB gives about 1 Pa.
-            return GMath.Pow(10, dB / 20) * (20E-6f); // 20 uPa
+            return GMath.Pow(10, dB / 20) * AirIntrinsicProperties.SPL0;
         }
 
         public static float PressureTodBrefSPL0(float pressureAmplitude)
         {
-            return 20 * GMath.Log10(pressureAmplitude / 20E-6f); // 20 uPa
+            return 20 * GMath.Log10(pressureAmplitude / AirIntrinsicProperties.SPL0);
         }
 
         internal static float DecibelsRef1ToPressure(float dB)

@@ -24,7 +24,7 @@ namespace EldaVan.Material {
         public Extent(int x, int y, int z)
         {
             this.KindE = new KindExtent {X = x, Y = y, Z = z};
-            this._floatRanges = new Range[3];
+            this._floatRanges = new Range[Three];
         }
 
         /// <summary>
