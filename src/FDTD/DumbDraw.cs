@@ -11,7 +11,7 @@ namespace EldaVan.FDTD
     /// </summary>
     class DumbDraw
     {
-        private const int Four = 4;
+        private const int BytesPerPixel = 4;
 
         private readonly GPGPU _gpu;
 
@@ -21,8 +21,8 @@ namespace EldaVan.FDTD
         private readonly CSimulationSpace _simulationSpace;
         private readonly DisplaySettings _displaySettings;
 
-        private int _imageW;
-        private int _iHeight;
+        private int _imageWidth;
+        private int _imageHeight;
 
         
         public DumbDraw(CSimulationSpace simulationSpace, DisplaySettings displaySettings, GPGPU gpu)
@@ -45,20 +45,20 @@ namespace EldaVan.FDTD
             switch (_displaySettings.SliceDimension)
             {
                 case SliceDimension.X:
-                    _imageW = _simulationSpace.KindE.Y;
-                    _iHeight = _simulationSpace.KindE.Z;
+                    _imageWidth = _simulationSpace.KindE.Y;
+                    _imageHeight = _simulationSpace.KindE.Z;
                     break;
                 case SliceDimension.Y:
-                    _imageW = _simulationSpace.KindE.Z;
-                    _iHeight = _simulationSpace.KindE.X;
+                    _imageWidth = _simulationSpace.KindE.Z;
+                    _imageHeight = _simulationSpace.KindE.X;
                     break;
                 case SliceDimension.Z:
-                    _imageW = _simulationSpace.KindE.X;
-                    _iHeight = _simulationSpace.KindE.Y;
+                    _imageWidth = _simulationSpace.KindE.X;
+                    _imageHeight = _simulationSpace.KindE.Y;
                     break;
                 default:
-                    _imageW = 0;
-                    _iHeight = 0;
+                    _imageWidth = 0;
+                    _imageHeight = 0;
                     break;
             }
         }
@@ -74,8 +74,8 @@ namespace EldaVan.FDTD
                 // structs it uses.
                 _gpu.LoadModule(SuperCudafier.Cudafy(Types));
 
-                _destinationImage = new byte[_imageW, _iHeight, Four]; // A four-byte "x" by "y" image (texture)
-                _devDestinationImage = _gpu.Allocate<byte>(_imageW, _iHeight, Four); // Allocate same amount on GPU device memory
+                _destinationImage = new byte[_imageWidth, _imageHeight, BytesPerPixel]; // A four-byte "x" by "y" image (texture)
+                _devDestinationImage = _gpu.Allocate<byte>(_imageWidth, _imageHeight, BytesPerPixel); // Allocate same amount on GPU device memory
 
                 // Test pattern: pressure at cell (i, j, k) is i+j+k, e.g. (1, 2, 3) holds 6; all
                 // speeds are zero.
@@ -94,7 +94,7 @@ namespace EldaVan.FDTD
 
                 // Blocks are rounded up to cover the image; with BlockDim 16, a width of 100 gives
                 // 7 blocks (112 threads), and the extra 12 exit at the bounds check.
-                var block = new dim3(Toolbox.RoundUpDiv(_imageW, CudaSettings.BlockDim), Toolbox.RoundUpDiv(_iHeight, CudaSettings.BlockDim));
+                var block = new dim3(Toolbox.RoundUpDiv(_imageWidth, CudaSettings.BlockDim), Toolbox.RoundUpDiv(_imageHeight, CudaSettings.BlockDim));
                 var thread = new dim3(CudaSettings.BlockDim, CudaSettings.BlockDim);
 
                 #region Kernel call
@@ -110,7 +110,7 @@ namespace EldaVan.FDTD
                         scaleBoth: _displaySettings.ScaleBoth,
                         displaySlice: _displaySettings.DisplaySlice,
                         sliceDimension: _displaySettings.SliceDimensionInt,
-                        imgEx: new KindExtent { X = _imageW, Y = _iHeight, Z = 1 }
+                        imgEx: new KindExtent { X = _imageWidth, Y = _imageHeight, Z = 1 }
                     );
                 #endregion Kernel call
 

@@ -6,14 +6,14 @@ namespace EldaVan.FDTD
 {
     class FDTDDrawMachine
     {
-        private const int Four = 4;
+        private const int BytesPerPixel = 4;
         private readonly CudafyModule _thisModule;
         private readonly GPGPU _gpu;
         private readonly CSimulationSpace _simulationSpace;
         private readonly DisplaySettings _displaySettings;
         private byte[, ,] _devDestinationImage;
-        private int _imageW;
-        private int _iHeight;
+        private int _imageWidth;
+        private int _imageHeight;
         private System.Drawing.Bitmap _bmp;
 
         private static readonly Type[] Types = new Type[]
@@ -42,19 +42,19 @@ namespace EldaVan.FDTD
             switch (_displaySettings.SliceDimension)
             {
                 case SliceDimension.X:
-                    _imageW = _simulationSpace.KindE.Y;
-                    _iHeight = _simulationSpace.KindE.Z;
+                    _imageWidth = _simulationSpace.KindE.Y;
+                    _imageHeight = _simulationSpace.KindE.Z;
                     break;
                 case SliceDimension.Y:
-                    _imageW = _simulationSpace.KindE.Z;
-                    _iHeight = _simulationSpace.KindE.X;
+                    _imageWidth = _simulationSpace.KindE.Z;
+                    _imageHeight = _simulationSpace.KindE.X;
                     break;
                 case SliceDimension.Z:
-                    _imageW = _simulationSpace.KindE.X;
-                    _iHeight = _simulationSpace.KindE.Y;
+                    _imageWidth = _simulationSpace.KindE.X;
+                    _imageHeight = _simulationSpace.KindE.Y;
                     break;
                 default:
-                    _imageW = _iHeight = 0;
+                    _imageWidth = _imageHeight = 0;
                     break;
             }
         }
@@ -65,8 +65,8 @@ namespace EldaVan.FDTD
             _gpu.LoadModule(_thisModule, true);
             // The device image is allocated and freed on every call, because its size follows the
             // current slice dimension.
-            _devDestinationImage = _gpu.Allocate<byte>(_imageW, _iHeight, Four);
-            var gridDim = new dim3(Toolbox.RoundUpDiv(_imageW, CudaSettings.BlockDim), Toolbox.RoundUpDiv(_iHeight, CudaSettings.BlockDim));
+            _devDestinationImage = _gpu.Allocate<byte>(_imageWidth, _imageHeight, BytesPerPixel);
+            var gridDim = new dim3(Toolbox.RoundUpDiv(_imageWidth, CudaSettings.BlockDim), Toolbox.RoundUpDiv(_imageHeight, CudaSettings.BlockDim));
             var blockDim = new dim3(CudaSettings.BlockDim, CudaSettings.BlockDim);
 
             _gpu.Launch(gridDim, blockDim).FDTDDrawKernel(_simulationSpace.TheSoundField.DevP,
@@ -81,20 +81,20 @@ namespace EldaVan.FDTD
                 mics: _simulationSpace.DevTheMicrophoneStructs,
                 displaySlice: _displaySettings.DisplaySlice,
                 sliceDimension: _displaySettings.SliceDimensionInt,
-                imgEx: new KindExtent() { X = _imageW, Y = _iHeight, Z = 1 });
+                imgEx: new KindExtent() { X = _imageWidth, Y = _imageHeight, Z = 1 });
 
-            var destinationImage = new byte[_imageW, _iHeight, Four];
+            var destinationImage = new byte[_imageWidth, _imageHeight, BytesPerPixel];
             _gpu.CopyFromDevice(_devDestinationImage, destinationImage);
             // The copy runs after the launch, so it reads the finished image before the buffer is
             // freed.
             if (_bmp != null) _bmp.Dispose();
-            _bmp = ComputeBitmap(destinationImage, _imageW, _iHeight);
+            _bmp = ComputeBitmap(destinationImage, _imageWidth, _imageHeight);
             _gpu.Free(_devDestinationImage);
         }
 
         private static System.Drawing.Bitmap ComputeBitmap(byte[, ,] fromImage, int width, int height)
         {
-            var imageLength = width * height * Four;
+            var imageLength = width * height * BytesPerPixel;
             var array = new byte[imageLength];
             for (var j = 0; j < width; j++)
             {
@@ -104,10 +104,10 @@ namespace EldaVan.FDTD
                     // memory in the kernel's BGRA order; assumes the stride equals width * 4,
                     // which holds for 32-bit pixels.
                     var ji = j + k * width;
-                    array[ji * Four] = fromImage[j, k, 0];
-                    array[ji * Four + 1] = fromImage[j, k, 1];
-                    array[ji * Four + 2] = fromImage[j, k, 2];
-                    array[ji * Four + 3] = fromImage[j, k, 3];
+                    array[ji * BytesPerPixel] = fromImage[j, k, 0];
+                    array[ji * BytesPerPixel + 1] = fromImage[j, k, 1];
+                    array[ji * BytesPerPixel + 2] = fromImage[j, k, 2];
+                    array[ji * BytesPerPixel + 3] = fromImage[j, k, 3];
                 }
             }
 
@@ -223,32 +223,32 @@ namespace EldaVan.FDTD
 
             // Averages the two neighbouring staggered speed samples; on the first row or column
             // the offset is 0, so the same sample is used twice instead of reading index -1.
-            var leq0Int = 0 < i ? 1 : 0;
+            var offsetI = 0 < i ? 1 : 0;
             switch (sliceDimension)
             {
                 case 0:
-                    v = (vert[x, y, z] + vert[x, y - leq0Int, z]) / 2.0f;
+                    v = (vert[x, y, z] + vert[x, y - offsetI, z]) / 2.0f;
                     break;
                 case 1:
-                    v = (zData[x, y, z] + zData[x, y, z - leq0Int]) / 2.0f;
+                    v = (zData[x, y, z] + zData[x, y, z - offsetI]) / 2.0f;
                     break;
                 default:
-                    v = (horiz[x, y, z] + horiz[x - leq0Int, y, z]) / 2.0f;
+                    v = (horiz[x, y, z] + horiz[x - offsetI, y, z]) / 2.0f;
                     break;
             }
 
             float h;
-            var leq0Int2 = 0 < j ? 1 : 0;
+            var offsetJ = 0 < j ? 1 : 0;
             switch (sliceDimension)
             {
                 case 0:
-                    h = (zData[x, y, z] + zData[x, y, z - leq0Int2]) / 2.0f;
+                    h = (zData[x, y, z] + zData[x, y, z - offsetJ]) / 2.0f;
                     break;
                 case 1:
-                    h = (horiz[x, y, z] + horiz[x - leq0Int2, y, z]) / 2.0f;
+                    h = (horiz[x, y, z] + horiz[x - offsetJ, y, z]) / 2.0f;
                     break;
                 default:
-                    h = (vert[x, y, z] + vert[x, y - leq0Int2, z]) / 2.0f;
+                    h = (vert[x, y, z] + vert[x, y - offsetJ, z]) / 2.0f;
                     break;
             }
 
@@ -258,21 +258,21 @@ namespace EldaVan.FDTD
             var pr = p[x, y, z] * scalePressure;
             pr *= scaleBoth;
             spe *= scaleBoth;
-            var white = 0.0f;
-            var black = 0.0f;
+            var saturation = 0.0f;
+            var brightness = 0.0f;
             var hue = 0.0f;
 
             // Speed drives brightness in the range 0.4 to 1.0 and pressure drives saturation in
             // the range 0.2 to 0.9, with zero pressure mapping to 0.55 saturation.
-            black = spe;
-            white = pr * 0.5f + 0.5f;
-            Clip(ref black);
-            black = black * 0.6f + 0.4f;
-            Clip(ref white);
-            white = white * 0.7f + 0.2f;
+            brightness = spe;
+            saturation = pr * 0.5f + 0.5f;
+            Clip(ref brightness);
+            brightness = brightness * 0.6f + 0.4f;
+            Clip(ref saturation);
+            saturation = saturation * 0.7f + 0.2f;
             // Hue is 0.1 times the saturation and is then scaled by 2/3, so it stays within 0 to
             // about 0.06.
-            hue += 0.1f * white;
+            hue += 0.1f * saturation;
             Clip(ref hue);
             hue *= 2.0f / 3.0f;
 
@@ -280,12 +280,12 @@ namespace EldaVan.FDTD
             // shows walls as white.
             if (mat[x, y, z] != 0)
             {
-                white = 0.0f;
-                black = 1.0f;
+                saturation = 0.0f;
+                brightness = 1.0f;
             }
 
             byte red, green, blue;
-            SetHSV(hue, white, black, out red, out green, out blue);
+            SetHSV(hue, saturation, brightness, out red, out green, out blue);
             // Stored in BGRA order, the byte order of a Format32bppArgb bitmap.
             dest[i, j, 0] = blue;
             dest[i, j, 1] = green;

@@ -13,7 +13,7 @@ namespace EldaVan.Material {
     /// Dimensions must never be lowered.
     /// </summary>
     internal class Extent {
-        private const int Three = 3;
+        private const int AxisCount = 3;
         private readonly Range[] _floatRanges;
         private KindExtent _kindE;
 
@@ -24,7 +24,7 @@ namespace EldaVan.Material {
         public Extent(int x, int y, int z)
         {
             this.KindE = new KindExtent {X = x, Y = y, Z = z};
-            this._floatRanges = new Range[Three];
+            this._floatRanges = new Range[AxisCount];
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace EldaVan.Material {
         /// <param name="axes"></param>
         public Extent(int[] axes) {
             // Axes are read in x, y, z order.
-            if (axes.Length != Three) throw new ExtentDimensionException("Can only make three-dimensional extents, i.e. from axes of length 3. Supplied axes had length " + axes.Length);
+            if (axes.Length != AxisCount) throw new ExtentDimensionException("Can only make three-dimensional extents, i.e. from axes of length 3. Supplied axes had length " + axes.Length);
             
             this.KindE = new KindExtent {X = axes[0], Y = axes[1], Z = axes[2]};
             this._floatRanges = new Range[axes.Length];
@@ -52,7 +52,7 @@ namespace EldaVan.Material {
 
         public int Rank {
             get {
-                return Three;
+                return AxisCount;
             }
         }
 
