@@ -64,24 +64,24 @@ namespace EldaVan
             if (_gpu == null)
                 return;
 
-            double[] timeArray1 = new double[_simulationSpace.RecordingsLength];
-            for (int i = 0; i < timeArray1.Length; i++)
+            double[] timeArray = new double[_simulationSpace.RecordingsLength];
+            for (int i = 0; i < timeArray.Length; i++)
             {
                 // Sample i lies at i·DT seconds; with DT = 1e-4, sample 10 is at 1 ms.
-                timeArray1[i] = i*_simulationSpace.GridSettings.DT;
+                timeArray[i] = i*_simulationSpace.GridSettings.DT;
             }
 
             // The time axis spans the recordings, which grow as the run goes on.
-            _zed.GraphPane.XAxis.Scale.Max = timeArray1.Length * _simulationSpace.GridSettings.DT;
+            _zed.GraphPane.XAxis.Scale.Max = timeArray.Length * _simulationSpace.GridSettings.DT;
 
-            double[] pressureArray1 = new double[_simulationSpace.RecordingsLength];
-            var array1 = _simulationSpace.GetRecordings();
-            for (int i = 0; i < pressureArray1.Length; i++)
+            double[] pressureArray = new double[_simulationSpace.RecordingsLength];
+            var recordings = _simulationSpace.GetRecordings();
+            for (int i = 0; i < pressureArray.Length; i++)
             {
                 // Only row 0 of the recordings is plotted.
-                pressureArray1[i] = array1[0, i];
+                pressureArray[i] = recordings[0, i];
             }
-            var list = new BasicArrayPointList(timeArray1, pressureArray1);
+            var list = new BasicArrayPointList(timeArray, pressureArray);
             // Clearing first keeps a single curve, and Invalidate triggers the repaint.
             _zed.GraphPane.CurveList.Clear();
             _zed.GraphPane.AddCurve("(label)", list, Color.CornflowerBlue);

@@ -184,18 +184,18 @@ namespace EldaVan
             if (_absorberDatabase.Database == null || 0 >= _absorberDatabase.Database.Count)
                 return;
             _table = new DataTable();
-            foreach (object[] tmp in AbsorberDatabaseEntry.NamesTypesArray())
+            foreach (object[] column in AbsorberDatabaseEntry.NamesTypesArray())
             {
-                _table.Columns.Add((string)tmp[0], (Type)tmp[1]);
+                _table.Columns.Add((string)column[0], (Type)column[1]);
             }
             DataSet set = new DataSet();
             set.Tables.Add(_table);
 
-            foreach (AbsorberDatabaseEntry shoe in _absorberDatabase.Database)
+            foreach (AbsorberDatabaseEntry entry in _absorberDatabase.Database)
             {
                 // The assignment's value is the entry's object array, so Rows.Add gets values in
                 // the column order from NamesTypesArray.
-                _table.Rows.Add(_table.NewRow().ItemArray = shoe.ToArray());
+                _table.Rows.Add(_table.NewRow().ItemArray = entry.ToArray());
             }
 
             _table.AcceptChanges();

@@ -300,13 +300,13 @@ namespace EldaVan
                 case AbsorberType.Resonator:
                 {
                     float nummer = _acousticImpedance*speedOfSound;
-                    float denom1 = GMath.PI*2*
+                    float omega1 = GMath.PI*2*
                                    FrequencyBandFrequencyValue(FrequencyBand.Band125Hz);
                     float denom2 = Math.Abs(_imaginaryTerms[FrequencyBand.Band125Hz])*
-                                  denom1;
+                                  omega1;
                     // ω1 = 2π·125 ≈ 785.4 rad/s, so ω1² ≈ 6.17e5 multiplies the mass term from
                     // EstimateM.
-                    float denom3 = denom1*denom1*EstimateM() + denom2;
+                    float denom3 = omega1*omega1*EstimateM() + denom2;
 
                     return nummer/denom3;
                 }
@@ -349,24 +349,23 @@ namespace EldaVan
                 // 2π·1000.
                 case AbsorberType.Resonator:
                     {
-                        //Rindel's omega1 is here called "denom1".
-                        float denom1 = (GMath.PI*2)*
+                        float omega1 = (GMath.PI*2)*
                                        FrequencyBandFrequencyValue(FrequencyBand.Band125Hz);
-                        float denom2 = (GMath.PI*2)*
+                        float omega2 = (GMath.PI*2)*
                                        FrequencyBandFrequencyValue(FrequencyBand.Band1000Hz);
 
                         //Nominator in term 1 becomes
                         float nom1 = Math.Abs(_imaginaryTerms[FrequencyBand.Band125Hz])*
-                                     denom1;
+                                     omega1;
 
                         //Denominator in term 2 becomes
                         float denom3 = Math.Abs(_imaginaryTerms[FrequencyBand.Band1000Hz])*
-                                       denom2;
+                                       omega2;
 
                         float nom2 = nom1 + denom3;
 
                         //denominator becomes
-                        float denomPlus = (denom2*denom2 - denom1*denom1);
+                        float denomPlus = (omega2*omega2 - omega1*omega1);
 
                         // The denominator is fixed at (2π)²·(1000² − 125²) ≈ 3.886e7, so it is
                         // never zero.

@@ -340,13 +340,13 @@ namespace EldaVan
 		}
 
 		private void ButtonCreateExtentClick(object sender, EventArgs e) {
-			int defaultValue = 5;
+			int sides = 5;
 			var nudValue = (int)numericUpDownExtentSides.Value;
 			// This is the same range the NumericUpDown allows. A value outside it falls back to 5
 			// cells per side.
 			if (1 <= nudValue && nudValue <= 128)
-				defaultValue = nudValue;
-			var extent = new Material.Extent(defaultValue, defaultValue, defaultValue);
+				sides = nudValue;
+			var extent = new Material.Extent(sides, sides, sides);
 			// A new model here does not rebuild _wallAbsorberAssociations or the grid, which still
 			// show the last loaded file.
 			_materialModel = new Material.MaterialModel(extent);

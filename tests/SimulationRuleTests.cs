@@ -102,7 +102,7 @@ namespace EldaVan.Tests
             Assert.Equal(1f / 1372f, grid.DT, 7);
             Assert.Equal(grid.DT / 0.5f / 1.2041f, grid.CU, 7);
             Assert.Equal(1.2041f * 343f * 343f * grid.DT / 0.5f, grid.CP, 3);
-            Assert.Equal(2f, grid.Boom, 4);
+            Assert.Equal(2f, grid.InverseCourantNumber, 4);
             Assert.Equal(343f / 6 / 0.5f, grid.GridMaxFreq, 3);
             Assert.Equal(343f, grid.GridNyquistFreq, 3);
         }

@@ -206,14 +206,14 @@ namespace EldaVan.FDTD
         /// </summary>
         private void FreeGPUMemory()
         {
-            foreach (var gPuBuffer in new object[] {
+            foreach (var gpuBuffer in new object[] {
 
                     this._devTheSources, this._devTheMicrophoneStructs,
                     this._devTheGridSettingsArray,
                     this._devAbsorption, this._devRecordings
-                }.Where(gPuBuffer => this._gpu.IsOnGPU(gPuBuffer)))
+                }.Where(gpuBuffer => this._gpu.IsOnGPU(gpuBuffer)))
             {
-                this._gpu.Free(gPuBuffer);
+                this._gpu.Free(gpuBuffer);
             }
         }
 

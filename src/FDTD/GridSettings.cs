@@ -11,7 +11,7 @@ namespace EldaVan.FDTD
     public struct GridSettings
     {
         /* Simulation variables. */
-        internal float Boom;
+        internal float InverseCourantNumber;
 
         internal float CP;
         internal float CU;
@@ -61,7 +61,8 @@ namespace EldaVan.FDTD
 
             DX = dx;                // Grid spacing
             // The order DX, FS, DT, then the coefficients matters because each step reads the
-            // previous one. DT works out to DX/(2·C0), so Boom below is 2 up to float rounding.
+            // previous one. DT works out to DX/(2·C0), so InverseCourantNumber below is 2 up to float
+            // rounding.
             FS = CalculateTimeSamplingFrequencyWithMargin(DX);      // Time-sampling frequency
             DT = 1.0f / FS;             // Time sampling
 
@@ -86,7 +87,7 @@ namespace EldaVan.FDTD
             MurCoefficient2 = (C0 * DT - DX + _rmax * DX * DT) / (C0 * DT + DX + _rmax * DX * DT);
             MurCoefficient3 = (C0 * DT - DX - _rmax * DX * DT) / (C0 * DT + DX + _rmax * DX * DT);
 
-            Boom = DX / DT / C0;
+            InverseCourantNumber = DX / DT / C0;
         }
     }
 }

@@ -25,13 +25,13 @@ namespace EldaVan.FDTD
             // changes the cache file name.
             var stackTrace = new StackTrace(1 /* Skip 1 frames (the last one that called Cudafy)*/);
             var frame = stackTrace.GetFrame(0);
-            string preliminary = string.Format("{0}.{1}.cdfy", frame.GetMethod().DeclaringType.FullName,
+            string cacheFileName = string.Format("{0}.{1}.cdfy", frame.GetMethod().DeclaringType.FullName,
                                         frame.GetMethod().Name);
-            var newLocal = CudafyModule.TryDeserialize(preliminary);
+            var module = CudafyModule.TryDeserialize(cacheFileName);
             var forceAtAnyCost = false;
             if (forceAtAnyCost
-                || newLocal == null
-                || newLocal.TryVerifyChecksums() == false
+                || module == null
+                || module.TryVerifyChecksums() == false
                 ) {
                 CudafyModule km = new CudafyModule();
                 CudafyModule k = new CudafyModule();
@@ -47,11 +47,11 @@ namespace EldaVan.FDTD
                 k.CudaSourceCode = km.CudaSourceCode;
                 if (replaceList != null)
                     k.CudaSourceCode = Replace(k.CudaSourceCode, replaceList);
-                newLocal = k;
-                newLocal.Compile(eGPUCompiler.CudaNvcc, false);
-                newLocal.Serialize(preliminary);
+                module = k;
+                module.Compile(eGPUCompiler.CudaNvcc, false);
+                module.Serialize(cacheFileName);
             }
-            return newLocal;
+            return module;
         }
 
         private static string Replace(string sourceCode, Dictionary<string, string> replaceList) {
