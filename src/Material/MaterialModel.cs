@@ -59,8 +59,6 @@ namespace EldaVan.Material
         public MaterialModel(Extent ex) {
             _cellCount = 0;
             _cells = null;
-            // A model built from an extent has no materials.
-            _materialNames = new Dictionary<string, int>();
             FromExtentOpenSpace(ex);
         }
         public MaterialModel(string filename) {
